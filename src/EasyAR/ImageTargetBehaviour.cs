@@ -1,0 +1,11 @@
+/*
+ * Concrete image target component; everything is inherited from ImageTargetBaseBehaviour.
+ */
+using UnityEngine;
+
+namespace EasyAR
+{
+    public class ImageTargetBehaviour : ImageTargetBaseBehaviour
+    {
+    }
+}

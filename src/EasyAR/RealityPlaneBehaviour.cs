@@ -1,0 +1,11 @@
+/*
+ * Concrete reality plane component; all its behaviour comes from RealityPlaneBaseBehaviour.
+ */
+using UnityEngine;
+
+namespace EasyAR
+{
+    public class RealityPlaneBehaviour : RealityPlaneBaseBehaviour
+    {
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Concrete video player component that inherits all its behaviour from VideoPlayerBaseBehaviour.
+ */
+using UnityEngine;
+
+namespace EasyAR
+{
+    public class VideoPlayerBehaviour : VideoPlayerBaseBehaviour
+    {
+    }
+}

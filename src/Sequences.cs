@@ -1,0 +1,23 @@
+/*
+ * Demo sequence that rises to y 2 while turning to 135 degrees, then flattens the y scale to 0.2;
+ * a relative x move of 4 spans both seconds; it yoyos four times.
+ */
+using DG.Tweening;
+using UnityEngine;
+
+public class Sequences : MonoBehaviour
+{
+    public Transform target;
+    // Use this for initialization
+    void Start()
+    {
+        Sequence mySequence = DOTween.Sequence();
+
+        mySequence.Append(target.DOMoveY(2, 1));
+        mySequence.Join(target.DORotate(new Vector3(0, 135, 0), 1));
+        mySequence.Append(target.DOScaleY(0.2f, 1));
+        mySequence.Insert(0, target.DOMoveX(4, mySequence.Duration()).SetRelative());
+
+        mySequence.SetLoops(4, LoopType.Yoyo);
+    }
+}
