@@ -70,6 +70,9 @@ public sealed class Stage
 
     public string[] Sent => Phone.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
 
+    // The last thing that a device (AudioSource, VideoPlayer) reported.
+    public string Last(string device) => Log.ToString().Split('\n').Last(line => line.StartsWith("[Log] " + device + ":")).Trim();
+
     public GameObject Content(string target) => GameObject(target).transform.GetChild(1).gameObject;
 
     public static bool CloseButtonShown => UIPanelController.instance.closeButton.gameObject.activeSelf;
