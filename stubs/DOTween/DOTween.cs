@@ -15,8 +15,6 @@ namespace DG.Tweening
 
     public enum LogBehaviour
     {
-        Default,
-        Verbose,
         ErrorsOnly
     }
 

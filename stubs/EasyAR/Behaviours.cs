@@ -14,8 +14,7 @@ namespace EasyAR
 {
     public enum ScalePlane
     {
-        X,
-        Z
+        X
     }
 
     public class ARCameraBaseBehaviour : MonoBehaviour { }

@@ -8,8 +8,6 @@ namespace EasyAR
 {
     public enum StorageType
     {
-        App,
-        Assets,
         Absolute
     }
 

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60;
+        public float fieldOfView => 60;
 
         public float aspect => (float)Screen.width / Screen.height;
 

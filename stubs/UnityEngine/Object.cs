@@ -128,15 +128,19 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             var found = GetComponent<T>();
+            if (found != null)
+            {
+                return found;
+            }
             foreach (var child in transform.children.Where(c => c.gameObject.activeInHierarchy))
             {
+                found = child.GetComponentInChildren<T>();
                 if (found != null)
                 {
-                    break;
+                    return found;
                 }
-                found = child.GetComponentInChildren<T>();
             }
-            return found;
+            return default;
         }
 
         public T GetComponentInParent<T>()
