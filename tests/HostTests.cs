@@ -1,5 +1,4 @@
 using System.Linq;
-using EasyAR;
 using UnityEngine;
 using Xunit;
 
