@@ -144,7 +144,7 @@ namespace DG.Tweening
             new Tweener(relative =>
             {
                 var start = target.rotation;
-                var end = relative ? start * Quaternion.Euler(endValue) : Quaternion.Euler(endValue);
+                var end = Quaternion.Euler(endValue);
                 return progress => target.rotation = Quaternion.Slerp(start, end, progress);
             }, duration);
     }

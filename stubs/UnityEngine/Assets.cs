@@ -186,7 +186,7 @@ namespace UnityEngine
         {
             try
             {
-                return JObject.Parse(Encoding.UTF8.GetString(bytes ?? new byte[0]))["assets"] is JArray list
+                return JObject.Parse(Encoding.UTF8.GetString(bytes))["assets"] is JArray list
                     ? new AssetBundle(list.Select(a => Prefab.Build((JObject)a)).ToList())
                     : null;
             }

@@ -25,10 +25,8 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : Component { }
-
     // center and size are in the object's local space.
-    public class BoxCollider : Collider
+    public class BoxCollider : Component
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
