@@ -75,7 +75,12 @@ public class HostTests
         Assert.Contains("id=3, name=sign, type=WEB, modelName=", log);
         Assert.Contains("name=8, refCount=1", log);
         Assert.Contains("PrintObjInScene: sign, pos:(0.00, 0.00, 0.00), active:True", log);
+        var shown = Stage.GameObject("card").transform.GetChild(1).GetChild(2).gameObject;
+        stage.Do("frames 30");
+        Assert.False(shown.activeSelf);
         stage.Do("see card.png", "frames 30");
-        Assert.True(Stage.GameObject("card").transform.GetChild(1).GetChild(2).gameObject.activeSelf);
+        Assert.True(shown.activeSelf);
+        Assert.Equal("[Log] AudioSource: playing song.wav", stage.Last("AudioSource"));
+        Assert.DoesNotContain("Exception", stage.Log.ToString());
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the EasyAR SDK's base behaviours. The camera device holds the image file now in
 // front of it; an image tracker that is started, with its camera open and the engine not paused,
 // loads the targets bound to it and finds each one while the camera's image holds the same bytes
-// as the target's image. The video player opens a file and reports playing and stopping as
-// Debug.Log lines, as a person would see them.
+// as the target's image. While GameObjectActiveControl is set, a target's object is hidden at its
+// Start, shown when the target is found and hidden when it is lost. The video player opens a file
+// and reports playing and stopping as Debug.Log lines, as a person would see them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -96,7 +97,7 @@ namespace EasyAR
 
         void Start()
         {
-            if (!ActiveTargetOnStart)
+            if (GameObjectActiveControl)
             {
                 gameObject.SetActive(false);
             }
