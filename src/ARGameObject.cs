@@ -352,14 +352,17 @@ public class ARGameObject : MonoBehaviour
             return;
         }
 
-        // SetActive runs OnEnable at once, which may set Floating for a plain model; the next step
-        // then replaces it with FollowTarget.
+        // SetActive runs OnEnable at once, which may set Floating for a plain model; that rise is
+        // kept, and any other status turns to FollowTarget.
         if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
         }
 
-        mStatus = Status.FollowTarget;
+        if (mStatus != Status.Floating)
+        {
+            mStatus = Status.FollowTarget;
+        }
 
         if (OnTargetFound != null && mImageTargetBehaviour)
         {

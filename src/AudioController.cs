@@ -1,7 +1,7 @@
 /*
  * Plays an audio clip for an image target's content through the shared AudioPlayer and ties focus
  * to the target's ARGameObject. SetPath registers a clip path, and the player later reports that
- * clip's index through SetIndex. OnEnable plays that index, and OnDisable stops playback when
+ * clip's index through SetIndex. OnEnable plays that index, and OnDisable stops that clip when
  * stopOnDisable was requested. A found event focuses out the current AR object, and the lost event
  * that follows switches the ARGameObject to preview status.
  */
@@ -122,7 +122,7 @@ public class AudioController : MonoBehaviour
     {
         if (audioPlayer && mStopOnDisable && mIndex >= 0)
         {
-            audioPlayer.StopAudio();
+            audioPlayer.StopAudio(mIndex);
         }
     }
 

@@ -74,6 +74,14 @@ public class AudioPlayer : MonoBehaviour
         }
     }
 
+    public void StopAudio(int index)
+    {
+        if (isPlayIndex == index)
+        {
+            StopAudio();
+        }
+    }
+
     IEnumerator LoadAudio(string path, UnityAction<int> callback)
     {
         string fullPath = "file://" + path;

@@ -277,6 +277,7 @@ public class ImageTargetManager : MonoBehaviour
             mTargets.AddTypeTarget(jsonFormat.targetName, classTypeName);
             return true;
         }
+        Destroy(cloneObj);
         return false;
     }
 
@@ -288,7 +289,7 @@ public class ImageTargetManager : MonoBehaviour
         //prefab 的 translation.y 要改成 0.15 (-0.15?) 才会出现在视野中
         GameObject cloneObj = Instantiate(Resources.Load<GameObject>("Audio"));
         // The Audio prefab must carry an AudioController. Its path is set before the target is
-        // created, so it is configured even if CreateImageTarget then fails.
+        // created; if CreateImageTarget then fails, the object is destroyed.
         AudioController audioController = cloneObj.GetComponent<AudioController>();
         Debug.Log("The Audio Path is" + jsonFormat.audioPath);
         audioController.SetPath(jsonFormat.audioPath, true); //bool : isAssetInPersistentDataPath
@@ -306,6 +307,7 @@ public class ImageTargetManager : MonoBehaviour
             return true;
         }
         
+        Destroy(cloneObj);
         return false;
 
     }
@@ -335,6 +337,7 @@ public class ImageTargetManager : MonoBehaviour
         }
 
         Debug.Log("[MELNETRA::ImageTargetManager] CreatImageTarget With WEB Fail");
+        Destroy(cloneObj);
         return false;
     }
 
@@ -495,6 +498,10 @@ public class ImageTargetManager : MonoBehaviour
                 mTargets.AddImageTargetWithoutModel(targetBehaviour, jsonFormat.targetName, type);
                 mTargets.AddTypeTarget(jsonFormat.targetName, "Audio");
             }
+            else
+            {
+                Destroy(cloneAuidoObj);
+            }
         }
         else if (type == ImageTargetType.NORMAL_MODEL || type == ImageTargetType.ANIMATION_MODEL)//模型处理
         {
@@ -539,6 +546,10 @@ public class ImageTargetManager : MonoBehaviour
 
                 mTargets.AddImageTargetWithoutModel(targetBehaviour, jsonFormat.targetName, type);
                 mTargets.AddTypeTarget(jsonFormat.targetName, "Web");
+            }
+            else
+            {
+                Destroy(cloneWebObj);
             }
 
         }

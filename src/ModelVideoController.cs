@@ -116,6 +116,7 @@ public class ModelVideoController : MonoBehaviour
             videoPlayer.OnPlayerStatusChanged -= VideoStatusChanged;
             videoPlayer.Close();
             mStatus = Status.Unloaded;
+            bPlay = false;
         }
     }
     public void ConfigVideo(string path, float ratio)

@@ -145,8 +145,9 @@ public class MyImageTargetBehaviour : ImageTargetBaseBehaviour
 
         Vector3 arProject = arPos - cameraPos;
         float distToTarget = arProject.magnitude;
-        // A target at the camera position would divide by zero, so scaleFactor falls back to 1.
-        if(distToTarget != 0) {
+        // A target at the camera position would divide by zero, and a ray that misses the plane
+        // leaves enter at zero or below, so in both cases scaleFactor falls back to 1.
+        if(distToTarget != 0 && enter > 0) {
             scaleFactor = enter / distToTarget;
         } else {
             scaleFactor = 1;

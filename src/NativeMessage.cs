@@ -95,6 +95,11 @@ public class NativeMessage : MonoBehaviour
                 yield return assetLoadRequest;
 
                 GameObject prefab = assetLoadRequest.asset as GameObject;
+                if (prefab == null)
+                {
+                    loadAssetBundle.Unload(false);
+                    yield break;
+                }
                 models.AddLoadedModel(modelName, prefab);
                 Debug.Log("the model is Uncompressed");
             }
@@ -110,9 +115,11 @@ public class NativeMessage : MonoBehaviour
         {
             
             Debug.Log("Start multi_Target Found");
+            // f is cleared first, so an earlier request's result is not taken for this model.
             // ModelLoad checks LoadedModels once before its first yield, so f is already true here
             // if the model is present. Only in that case is completion reported, and f is then
             // cleared for the next load.
+            f = false;
             StartCoroutine(ModelLoad(modelName));
             if (f)
             {
@@ -135,11 +142,13 @@ public class NativeMessage : MonoBehaviour
             AssetBundle loadAssetBundle = www.assetBundle;
             models = manager.GetLoadedModels();
             Debug.Log("The Bundle is Null" + (loadAssetBundle == null));
-            // A null bundle falls back to ModelLoad. If the model is already in LoadedModels, its
+            // A null bundle falls back to ModelLoad. f is cleared first, so an earlier request's
+            // result is not taken for this model. If the model is already in LoadedModels, its
             // first check sets f before the next line, and completion is sent at once; otherwise
             // nothing is sent from here.
             if (loadAssetBundle == null)
             {
+                f = false;
                 StartCoroutine(ModelLoad(modelName));
                 if (f)
                 {
@@ -154,9 +163,14 @@ public class NativeMessage : MonoBehaviour
                     AssetBundleRequest assetLoadRequest = loadAssetBundle.LoadAssetAsync(modelName);
                     yield return assetLoadRequest;
 
-                    // prefab is null when the named asset is absent or is not a GameObject, and
-                    // that null is what gets passed to AddLoadedModel.
+                    // prefab is null when the named asset is absent or is not a GameObject; then
+                    // nothing is stored and, as for a failed read, no completion is sent.
                     GameObject prefab = assetLoadRequest.asset as GameObject;
+                    if (prefab == null)
+                    {
+                        loadAssetBundle.Unload(false);
+                        yield break;
+                    }
                     models.AddLoadedModel(modelName, prefab);
                     Debug.Log("the model is Uncompressed");
                 }
@@ -179,7 +193,7 @@ public class NativeMessage : MonoBehaviour
     IEnumerator ModelLoad(string name)
     {
         // Polls LoadedModels once per second for as long as the model is absent, using the models
-        // field set by the caller. Once f is true, later ModelLoad calls end without polling.
+        // field set by the caller. It ends once f is true; its callers clear f before starting it.
         while (!f)
         {
             f = models.IsModelLoaded(name);

@@ -17,6 +17,7 @@ public class VideoController : MonoBehaviour
     }
 
     private ARGameObject mARObj;
+    private ImageTargetManager mManager;
     private MyVideoPlayerBehaviour videoPlayer;
     private Status mStatus;
     private bool bFound;
@@ -57,7 +58,8 @@ public class VideoController : MonoBehaviour
         switch (status)
         {
             case MyVideoPlayerBehaviour.PlayerStatus.Ready:
-                ImageTargetManager.instance.OnTargetFocus += StopVideo;
+                mManager = ImageTargetManager.instance;
+                mManager.OnTargetFocus += StopVideo;
                 mStatus = Status.Loaded;
                 if (bFound && videoPlayer)
                 {
@@ -117,6 +119,10 @@ public class VideoController : MonoBehaviour
         if (videoPlayer)
         {
             videoPlayer.OnPlayerStatusChanged -= VideoStatusChanged;
+            if (mManager)
+            {
+                mManager.OnTargetFocus -= StopVideo;
+            }
             videoPlayer.Close();
             mStatus = Status.Unloaded;
             _ratio = -1;

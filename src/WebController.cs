@@ -17,7 +17,7 @@ public class WebController : MonoBehaviour {
         }
 	}
 
-    void OnDestory()
+    void OnDestroy()
     {
         if (mARObj) {
             mARObj.OnTargetFound -= FoundTargetWeb;

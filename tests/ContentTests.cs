@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,12 @@ public class ContentTests
         stage.Do("close");
         Assert.Equal("card", video.parent.name);
         Assert.Equal("[Log] VideoPlayer: stopped clip.mp4", stage.Last("VideoPlayer"));
+        var controller = video.GetComponent<VideoController>();
+        controller.UnloadVideo();
+        controller.LoadVideo();
+        stage.Do("see card.png", "frames 2");
+        var focusHandlers = (System.Delegate)typeof(ImageTargetManager).GetField("OnTargetFocus", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ImageTargetManager.instance);
+        Assert.Single(focusHandlers.GetInvocationList());
     }
 
     [Fact]

@@ -26,6 +26,8 @@ public class ModelTests
         stage.Load("house");
         stage.Do("LoadNativeAssetBundle {\"bundlePath\":\"targets.json\",\"modelNames\":[\"house\"],\"id\":\"3\"}");
         Assert.Contains("\"id\":\"3\"", stage.Sent.Last());
+        stage.Do("LoadNativeAssetBundle {\"bundlePath\":\"targets.json\",\"modelNames\":[\"globe\"],\"id\":\"4\"}");
+        Assert.DoesNotContain("\"id\":\"4\"", stage.Phone.ToString());
     }
 
     [Fact]
@@ -58,6 +60,10 @@ public class ModelTests
         stage.Do("see none");
         Assert.Contains("TargetLost", stage.Sent.Last());
         Assert.False(house.gameObject.activeInHierarchy);
+        house.gameObject.SetActive(false);
+        stage.Do("see card.png", "frames 30");
+        Assert.Equal(Vector3.zero, house.position);
+        Assert.True(house.GetChild(1).gameObject.activeSelf);
     }
 
     [Fact]
