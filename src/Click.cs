@@ -1,6 +1,6 @@
 /*
  * Reports a tap on a recognised image to the host app. SendMessage packs the action name
- * OnTargetClick, the parent target's name and its type from ImagerTargetExtensionList into JSON
+ * OnTargetClick, the parent target's name and its type from ImageTargetExtensionList into JSON
  * with JsonUtility, then passes the JSON to NativeMessage. OnEnable only logs the name of the
  * first Animator found on this object or its children.
  */
@@ -25,7 +25,7 @@ public class Click : MonoBehaviour
     {
         NativeAction nativeAction = new NativeAction("OnTargetClick");
         nativeAction.actionDetail.targetName = transform.parent.name;
-        nativeAction.actionDetail.targetType = ImagerTargetExtensionList.instance.GetTargetType(transform.parent.name, out nativeAction.actionDetail.targetType);
+        nativeAction.actionDetail.targetType = ImageTargetExtensionList.instance.GetTargetType(transform.parent.name, out nativeAction.actionDetail.targetType);
         string jsonString = JsonUtility.ToJson(nativeAction);
         NativeMessage nativeMessage = new NativeMessage();
         Debug.Log(jsonString);

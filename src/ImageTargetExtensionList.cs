@@ -1,17 +1,17 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ImagerTargetExtensionList
+public class ImageTargetExtensionList
 {
-    private const string TAG = "[MELNETRA::ImagerTargetExtensionList] ";
+    private const string TAG = "[MELNETRA::ImageTargetExtensionList] ";
 
     private int count;
     private Dictionary<int, ImageTargetExtension> mTargets;
     private Dictionary<string, string> typeTargets;
     private Dictionary<string, string> IDTargets;
-    private static ImagerTargetExtensionList _instance;
+    private static ImageTargetExtensionList _instance;
 
-    private ImagerTargetExtensionList()
+    private ImageTargetExtensionList()
     {
         count = 0;
         mTargets = new Dictionary<int, ImageTargetExtension>();
@@ -19,13 +19,13 @@ public class ImagerTargetExtensionList
         IDTargets = new Dictionary<string, string>();
     }
 
-    public static ImagerTargetExtensionList instance
+    public static ImageTargetExtensionList instance
     {
         get
         {
             if (_instance == null)
             {
-                _instance = new ImagerTargetExtensionList();
+                _instance = new ImageTargetExtensionList();
             }
             return _instance;
         }

@@ -3,7 +3,7 @@
  * manages which attached object is focused in front of the camera. Each SetupImageTarget_ method
  * takes either a content prefab or a clone from LoadedModels. It then calls CreateImageTarget to
  * make and bind a target, attaches the content, and registers the target with
- * ImagerTargetExtensionList under both a type enum and a class name string. Focus calls move one
+ * ImageTargetExtensionList under both a type enum and a class name string. Focus calls move one
  * object at a time onto fixPoint and back onto its owning target, which is found by owner id in
  * that list. IsLockView switches between free focus and a lock that stops the tracker until the
  * close button releases it.
@@ -55,7 +55,7 @@ public class ImageTargetManager : MonoBehaviour
     /// Both references are filled only by Init, which runs the first time the instance property
     /// finds this component. Until then they are null, and any method that uses them would throw.
     /// </summary>
-    ImagerTargetExtensionList mTargets = null;
+    ImageTargetExtensionList mTargets = null;
     LoadedModels mLoadedModels = null;
 
     //lock_view
@@ -115,7 +115,7 @@ public class ImageTargetManager : MonoBehaviour
     {
         gameObject.name = "ImageTargetManager";
         mLoadedModels = LoadedModels.instance;
-        mTargets = ImagerTargetExtensionList.instance;
+        mTargets = ImageTargetExtensionList.instance;
 
         // Added once per Init call, and Init runs only while _instance is unset, so the listener
         // is not added twice for the same cached instance.

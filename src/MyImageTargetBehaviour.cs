@@ -49,7 +49,7 @@ public class MyImageTargetBehaviour : ImageTargetBaseBehaviour
         NativeAction action = new NativeAction("TargetFound");
         // The host gets the GameObject name, not targetName, as the target identifier.
         action.actionDetail.targetName = transform.name;
-        action.actionDetail.targetType = ImagerTargetExtensionList.instance.GetTargetType(transform.name, out action.actionDetail.targetType);
+        action.actionDetail.targetType = ImageTargetExtensionList.instance.GetTargetType(transform.name, out action.actionDetail.targetType);
 
         string json = JsonUtility.ToJson(action);
         NativeMessage nm = new NativeMessage();
@@ -66,7 +66,7 @@ public class MyImageTargetBehaviour : ImageTargetBaseBehaviour
 
         NativeAction action = new NativeAction("TargetLost");
         action.actionDetail.targetName = transform.name;
-        action.actionDetail.targetType = ImagerTargetExtensionList.instance.GetTargetType(transform.name, out action.actionDetail.targetType);
+        action.actionDetail.targetType = ImageTargetExtensionList.instance.GetTargetType(transform.name, out action.actionDetail.targetType);
 
         string json = JsonUtility.ToJson(action);
         NativeMessage nm = new NativeMessage();

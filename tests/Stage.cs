@@ -21,7 +21,7 @@ public sealed class Stage
         Console.SetOut(Phone);
         Console.SetError(Log);
         Host.Reset();
-        foreach (var singleton in new[] { typeof(LoadedModels), typeof(ImagerTargetExtensionList) })
+        foreach (var singleton in new[] { typeof(LoadedModels), typeof(ImageTargetExtensionList) })
         {
             singleton.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
