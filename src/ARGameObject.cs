@@ -158,7 +158,7 @@ public class ARGameObject : MonoBehaviour
         if (!mIsVideoScale && !mIsAudio && !mIsWebScale)
         {
             mStatus = Status.Floating;
-            TargetPosion = transform.parent.position;
+            TargetPosition = transform.parent.position;
             readyFloat();
         }
     }
@@ -189,12 +189,12 @@ public class ARGameObject : MonoBehaviour
     float scaleFactor;
     float tmpscale;
     float distance;
-    Vector3 TargetPosion;
+    Vector3 TargetPosition;
     /// <summary>
     /// True once the rise has finished and the children have been swapped; OnDisable resets it so
     /// the next rise swaps them again.
     /// </summary>
-    bool flage;
+    bool childrenSwapped;
 
     void Update()
     {
@@ -206,9 +206,9 @@ public class ARGameObject : MonoBehaviour
             transform.position = Vector3.MoveTowards(transform.position, transform.parent.position, 0.02f);
 
             // The test uses the signed y difference, so it also passes when this object is above
-            // the parent; flage makes the swap run once per rise. The status stays Floating
-            // afterwards.
-            if ((transform.parent.position.y - transform.position.y) < 0.05f && flage == false)
+            // the parent; childrenSwapped makes the swap run once per rise. The status stays
+            // Floating afterwards.
+            if ((transform.parent.position.y - transform.position.y) < 0.05f && childrenSwapped == false)
             {
                 if (GetComponent<ModelController>() == null)
                 {
@@ -216,7 +216,7 @@ public class ARGameObject : MonoBehaviour
                     transform.parent.GetChild(0).gameObject.SetActive(false);
                     transform.GetChild(1).gameObject.SetActive(true);
                     transform.GetChild(2).gameObject.SetActive(true);
-                    flage = true;
+                    childrenSwapped = true;
                 }
             }
 
@@ -258,7 +258,7 @@ public class ARGameObject : MonoBehaviour
         {
             readyFloat();
 
-            flage = false;
+            childrenSwapped = false;
             if (GetComponent<ModelController>() == null)
             {
                 if (transform.parent != null)

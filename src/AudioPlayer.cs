@@ -11,7 +11,7 @@ public class AudioPlayer : MonoBehaviour
 
     private AudioSource audioSource;
     private List<AudioClip> clips = new List<AudioClip>();
-    private int isPlayIndex = -1;
+    private int playingIndex = -1;
 
 
     private AudioPlayer()
@@ -53,15 +53,15 @@ public class AudioPlayer : MonoBehaviour
         Debug.LogWarning(TAG + "PlayAudio: " + index);
         if (!audioSource.isPlaying)
         {
-            isPlayIndex = -1;
+            playingIndex = -1;
         }
-        if (index < 0 || index >= clips.Count || isPlayIndex == index)
+        if (index < 0 || index >= clips.Count || playingIndex == index)
         {
             return;
         }
 
         audioSource.clip = clips[index];
-        isPlayIndex = index;
+        playingIndex = index;
         audioSource.Play();
     }
 
@@ -70,13 +70,13 @@ public class AudioPlayer : MonoBehaviour
         if (audioSource.isPlaying)
         {
             audioSource.Stop();
-            isPlayIndex = -1;
+            playingIndex = -1;
         }
     }
 
     public void StopAudio(int index)
     {
-        if (isPlayIndex == index)
+        if (playingIndex == index)
         {
             StopAudio();
         }

@@ -482,8 +482,8 @@ public class ImageTargetManager : MonoBehaviour
         // Audio prefab.
         if (type == ImageTargetType.AUDIO)//单独的audio流程，不需要模型，直接加载到cloneobj
         {
-            GameObject cloneAuidoObj = new GameObject("audio");
-            AudioController audioController = cloneAuidoObj.AddComponent<AudioController>();
+            GameObject cloneAudioObj = new GameObject("audio");
+            AudioController audioController = cloneAudioObj.AddComponent<AudioController>();
             audioController.SetPath(jsonFormat.audioPath, true); //bool : isAssetInPersistentDataPath
 
 
@@ -491,16 +491,16 @@ public class ImageTargetManager : MonoBehaviour
             if (CreateImageTarget_Assets(jsonFormat, out targetBehaviour))
             {//必须要把targetBehaviour带出来，id要用
 
-                targetBehaviour.AttachARObj(cloneAuidoObj);
-                cloneAuidoObj.transform.localPosition = Vector3.zero;
-                cloneAuidoObj.transform.localRotation = Quaternion.identity;
+                targetBehaviour.AttachARObj(cloneAudioObj);
+                cloneAudioObj.transform.localPosition = Vector3.zero;
+                cloneAudioObj.transform.localRotation = Quaternion.identity;
 
                 mTargets.AddImageTargetWithoutModel(targetBehaviour, jsonFormat.targetName, type);
                 mTargets.AddTypeTarget(jsonFormat.targetName, "Audio");
             }
             else
             {
-                Destroy(cloneAuidoObj);
+                Destroy(cloneAudioObj);
             }
         }
         else if (type == ImageTargetType.NORMAL_MODEL || type == ImageTargetType.ANIMATION_MODEL)//模型处理

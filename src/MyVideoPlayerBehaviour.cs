@@ -18,8 +18,8 @@ public class MyVideoPlayerBehaviour : VideoPlayerBaseBehaviour
         Completed = 2
     }
 
-    public delegate void PlayerStatusChanageHandler(PlayerStatus status);
-    public event PlayerStatusChanageHandler OnPlayerStatusChanged;
+    public delegate void PlayerStatusChangeHandler(PlayerStatus status);
+    public event PlayerStatusChangeHandler OnPlayerStatusChanged;
 
 
     protected override void Start()

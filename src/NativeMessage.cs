@@ -5,7 +5,8 @@
  * SetupImageTargetBehaviour methods. Bundle loading runs in coroutines that read a local file,
  * store the prefab in the manager's LoadedModels and report loadModelAssetCompleted. Setup
  * requests are dispatched by target type to the manager and answered with a bound or failed
- * action. The models field and the f flag are shared between the loading coroutines and ModelLoad.
+ * action. The models field and the modelLoaded flag are shared between the loading coroutines and
+ * ModelLoad.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,7 +26,7 @@ public class NativeMessage : MonoBehaviour
     private ImageTargetManager manager;
     private LoadedModels models;
     private bool ThreadLock;
-    private bool f;
+    private bool modelLoaded;
     private static Dictionary<string, int> loadedBundleMap;
 
     public AndroidJavaObject androidContext()
@@ -115,16 +116,16 @@ public class NativeMessage : MonoBehaviour
         {
             
             Debug.Log("Start multi_Target Found");
-            // f is cleared first, so an earlier request's result is not taken for this model.
-            // ModelLoad checks LoadedModels once before its first yield, so f is already true here
-            // if the model is present. Only in that case is completion reported, and f is then
-            // cleared for the next load.
-            f = false;
+            // modelLoaded is cleared first, so an earlier request's result is not taken for this
+            // model. ModelLoad checks LoadedModels once before its first yield, so modelLoaded is
+            // already true here if the model is present. Only in that case is completion reported,
+            // and modelLoaded is then cleared for the next load.
+            modelLoaded = false;
             StartCoroutine(ModelLoad(modelName));
-            if (f)
+            if (modelLoaded)
             {
                 OnLoadComplete(modelName);
-                f = false;
+                modelLoaded = false;
             }
         }
     }
@@ -142,15 +143,15 @@ public class NativeMessage : MonoBehaviour
             AssetBundle loadAssetBundle = www.assetBundle;
             models = manager.GetLoadedModels();
             Debug.Log("The Bundle is Null" + (loadAssetBundle == null));
-            // A null bundle falls back to ModelLoad. f is cleared first, so an earlier request's
-            // result is not taken for this model. If the model is already in LoadedModels, its
-            // first check sets f before the next line, and completion is sent at once; otherwise
-            // nothing is sent from here.
+            // A null bundle falls back to ModelLoad. modelLoaded is cleared first, so an earlier
+            // request's result is not taken for this model. If the model is already in
+            // LoadedModels, its first check sets modelLoaded before the next line, and completion
+            // is sent at once; otherwise nothing is sent from here.
             if (loadAssetBundle == null)
             {
-                f = false;
+                modelLoaded = false;
                 StartCoroutine(ModelLoad(modelName));
-                if (f)
+                if (modelLoaded)
                 {
                     OnLoadComplete(modelName, id);
                 }
@@ -193,15 +194,16 @@ public class NativeMessage : MonoBehaviour
     IEnumerator ModelLoad(string name)
     {
         // Polls LoadedModels once per second for as long as the model is absent, using the models
-        // field set by the caller. It ends once f is true; its callers clear f before starting it.
-        while (!f)
+        // field set by the caller. It ends once modelLoaded is true; its callers clear modelLoaded
+        // before starting it.
+        while (!modelLoaded)
         {
-            f = models.IsModelLoaded(name);
-            Debug.Log("repeatModel is Loaded?" + name + "    " + f);
+            modelLoaded = models.IsModelLoaded(name);
+            Debug.Log("repeatModel is Loaded?" + name + "    " + modelLoaded);
             yield return new WaitForSeconds(1);
         }
-        Debug.Log("f is:" + f);
-        yield return f;
+        Debug.Log("f is:" + modelLoaded);
+        yield return modelLoaded;
     }
     
 

@@ -206,12 +206,12 @@ public class VideoController : MonoBehaviour
 
         float height = distance * Mathf.Tan(halfFOV);
         float width = height * aspect;
-        Transform transform = Camera.main.transform;
-        var rightUpperCorner = transform.position + transform.forward * distance;
-        corners[0] = rightUpperCorner + transform.up * height - transform.right * width;
-        corners[1] = rightUpperCorner - transform.up * height - transform.right * width;
-        corners[2] = rightUpperCorner - transform.up * height + transform.right * width;
-        corners[3] = rightUpperCorner + transform.up * height + transform.right * width;
+        Transform cameraTransform = Camera.main.transform;
+        var center = cameraTransform.position + cameraTransform.forward * distance;
+        corners[0] = center + cameraTransform.up * height - cameraTransform.right * width;
+        corners[1] = center - cameraTransform.up * height - cameraTransform.right * width;
+        corners[2] = center - cameraTransform.up * height + cameraTransform.right * width;
+        corners[3] = center + cameraTransform.up * height + cameraTransform.right * width;
         return corners;
     }
 }
