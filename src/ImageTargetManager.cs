@@ -405,7 +405,7 @@ public class ImageTargetManager : MonoBehaviour
     {//配置targetBehaviour的初始信息
         #region
         bool result = true;
-        GameObject targetObj = Instantiate(Resources.Load("Target") as GameObject);
+        GameObject targetObj = Instantiate(Resources.Load<GameObject>("Target"));
         targetObj.name = jsonFormat.targetName;
         targetObj.transform.position = Vector3.zero;
         targetObj.transform.localScale = Vector3.one;
@@ -564,7 +564,7 @@ public class ImageTargetManager : MonoBehaviour
     public bool CreateImageTarget_Assets(ImageTargetJsonFormat jsonFormat, out MyImageTargetBehaviour targetBehaviour)
     {
         bool result = true;
-        GameObject targetObj = Instantiate(Resources.Load("Target") as GameObject);
+        GameObject targetObj = Instantiate(Resources.Load<GameObject>("Target"));
         Debug.Log(jsonFormat);
         targetObj.name = jsonFormat.targetName;
         targetObj.transform.localPosition = Vector3.zero;

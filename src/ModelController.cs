@@ -60,7 +60,7 @@ public class ModelController : MonoBehaviour
             return;
         }
         _found = false;
-        var ret = mARObj.TurnToFreePreview(this);
+        mARObj.TurnToFreePreview(this);
     }
 
     public void SetFreePreview(Transform fixPoint, Vector3 pos, Vector3 rot, Vector3 scale)

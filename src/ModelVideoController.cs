@@ -50,8 +50,7 @@ public class ModelVideoController : MonoBehaviour
     // This is a hack to update video display ratio
     void LateUpdate()
     {
-        Vector3 zhe_ge_shi_bi_de_scale = new Vector3 (initScale.x, 1, initScale.x / _ratio);
-        transform.localScale = zhe_ge_shi_bi_de_scale;
+        transform.localScale = new Vector3(initScale.x, 1, initScale.x / _ratio);
     }
     void OnDestroy()
     {

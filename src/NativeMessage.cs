@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using EasyAR;
+using NativeCmd;
 
 
 
@@ -59,7 +60,7 @@ public class NativeMessage : MonoBehaviour
 
     private void OnSceneLoaded(Scene scene, LoadSceneMode sceneMode)
     {
-        NativeAction action = new NativeAction("sceneLoaded");
+        NativeAction action = new NativeAction(ActionNames.CMD_SCENE_LOADED);
         action.actionDetail.targetName = string.Empty;
         action.actionDetail.targetType = string.Empty;
         string json = JsonUtility.ToJson(action);
@@ -210,7 +211,7 @@ public class NativeMessage : MonoBehaviour
 
     void OnLoadComplete(string name)
     {
-        NativeAction action = new NativeAction("loadModelAssetCompleted");
+        NativeAction action = new NativeAction(ActionNames.CMD_MODEL_ASSET_LOADED);
         action.actionDetail.targetName = name;
         action.actionDetail.targetType = string.Empty;
         string json = JsonUtility.ToJson(action);
@@ -225,7 +226,7 @@ public class NativeMessage : MonoBehaviour
     /// </summary>
     void OnLoadComplete(string name, string id)
     {
-        NativeAction action = new NativeAction("loadModelAssetCompleted");
+        NativeAction action = new NativeAction(ActionNames.CMD_MODEL_ASSET_LOADED);
         action.actionDetail.targetName = name;
         action.actionDetail.targetType = string.Empty;
         action.actionDetail.id = id;
@@ -280,9 +281,9 @@ public class NativeMessage : MonoBehaviour
     {
         NativeAction action;
         if (success) {
-            action = new NativeAction("imageTargetBound");
+            action = new NativeAction(ActionNames.CMD_IMAGE_TARGET_BOUND);
         } else {
-            action = new NativeAction("imageTargetBundFail");
+            action = new NativeAction(ActionNames.CMD_IMAGE_TARGET_BOUND_FAIL);
         }
 
         action.actionDetail.targetName = name;
